@@ -1,0 +1,18 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using Tordevo.App.CustomControls;
+using Tordevo.App.Helpers;
+
+namespace Tordevo.App.ViewCells
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ContentFeedViewCell : ExtendedViewCell
+    {
+        public ContentFeedViewCell()
+        {
+            // Builds the compiled XAML layout; named elements stay null until then.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Tordevo.App.CustomControls;
+using Tordevo.App.Helpers;
+using Tordevo.Data.Models;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Tordevo.App.ViewCells
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class UserSearchViewCell : ExtendedViewCell
+	{
+		public UserSearchViewCell()
+		{
+			// Builds the XAML layout; without it the row shows nothing.
+			InitializeComponent ();
+		}
+	}
+}

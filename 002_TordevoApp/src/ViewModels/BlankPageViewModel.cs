@@ -1,0 +1,11 @@
+using Prism.Mvvm;
+
+namespace Tordevo.App.ViewModels
+{
+    public class BlankPageViewModel : BindableBase
+    {
+        public BlankPageViewModel()
+        {
+        }
+    }
+}

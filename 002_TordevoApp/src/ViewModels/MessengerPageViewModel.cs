@@ -1,0 +1,10 @@
+using Prism.Mvvm;
+namespace Tordevo.App.ViewModels
+{
+    public class MessengerPageViewModel : BindableBase
+    {
+        public MessengerPageViewModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,83 @@
+using Prism.Commands;
+using Prism.Mvvm;
+using Prism.Navigation;
+using System;
+
+namespace Tordevo.App.ViewModels
+{
+    public class SignUpFirstNamePageViewModel : BindableBase, INavigationAware
+    {
+        INavigationService _navigationService;
+
+        public SignUpFirstNamePageViewModel(INavigationService navigationService)
+        {
+            _navigationService = navigationService;
+
+            GoBackCommand = new DelegateCommand(GoBack);
+            NextCommand = new DelegateCommand(Next, CanGoNext);
+        }
+
+        async void GoBack()
+        {
+            await _navigationService.GoBackAsync();
+        }
+
+        async void Next()
+        {
+            prevParams.Add("firstName", FirstNameEntry);
+            await _navigationService.NavigateAsync("SignUpLastNamePage", prevParams);
+        }
+
+        bool CanGoNext()
+        {
+            return !String.IsNullOrEmpty(FirstNameEntry);
+        }
+
+        #region Properties
+
+        String _firstNameEntry;
+        public String FirstNameEntry
+        {
+            get
+            {
+                return _firstNameEntry;
+            }
+            set
+            {
+                String result = value.Trim();
+                if (!String.IsNullOrEmpty(result))
+                {
+                    result = Char.ToUpper(result[0]) + result.Substring(1);
+                }
+
+                if (SetProperty(ref _firstNameEntry, result))
+                {
+                    NextCommand.RaiseCanExecuteChanged();
+                }
+            }
+        }
+
+        #endregion
+
+        #region Commands
+
+        public DelegateCommand NextCommand { get; set; }
+        public DelegateCommand GoBackCommand { get; set; }
+
+        #endregion
+
+        #region Navigation Interface
+
+        INavigationParameters prevParams;
+        public void OnNavigatedFrom(INavigationParameters parameters)
+        {
+        }
+
+        public void OnNavigatedTo(INavigationParameters parameters)
+        {
+            prevParams = parameters;
+        }
+
+        #endregion
+    }
+}

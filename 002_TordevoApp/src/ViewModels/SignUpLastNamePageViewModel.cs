@@ -1,0 +1,85 @@
+using Prism.Commands;
+using Prism.Mvvm;
+using Prism.Navigation;
+using System;
+
+namespace Tordevo.App.ViewModels
+{
+    public class SignUpLastNamePageViewModel : BindableBase, INavigationAware
+    {
+        INavigationService _navigationService;
+
+        public SignUpLastNamePageViewModel(INavigationService navigationService)
+        {
+            _navigationService = navigationService;
+
+            GoBackCommand = new DelegateCommand(GoBack);
+            NextCommand = new DelegateCommand(Next, CanGoNext);
+        }
+
+        async void GoBack()
+        {
+            await _navigationService.GoBackAsync();
+        }
+
+        async void Next()
+        {
+            prevParams.Add("lastName", LastNameEntry);
+            await _navigationService.NavigateAsync("SignUpUsernamePage", prevParams);
+        }
+
+        bool CanGoNext()
+        {
+            return !String.IsNullOrEmpty(LastNameEntry);
+        }
+
+        #region Properties
+
+        String _lastNameEntry;
+        public String LastNameEntry
+        {
+            get
+            {
+                return _lastNameEntry;
+            }
+            set
+            {
+                String result = value.Trim();
+                if (!String.IsNullOrEmpty(result))
+                {
+                    result = Char.ToUpper(result[0]) + result.Substring(1);
+                }
+
+                if (SetProperty(ref _lastNameEntry, result))
+                {
+                    NextCommand.RaiseCanExecuteChanged();
+                }
+            }
+        }
+
+
+        #endregion
+
+        #region Commands
+
+        public DelegateCommand NextCommand { get; set; }
+        public DelegateCommand GoBackCommand { get; set; }
+
+        #endregion
+
+        #region Navigation Interface
+
+        INavigationParameters prevParams;
+        public void OnNavigatedFrom(INavigationParameters parameters)
+        {
+        }
+
+        public void OnNavigatedTo(INavigationParameters parameters)
+        {
+            prevParams = parameters;
+        }
+
+        #endregion
+
+    }
+}

@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+namespace Tordevo.App.Views
+{
+    [XamlFilePath("Views\\MainTabbedPage.xaml")]
+    public partial class MainTabbedPage : TabbedPage
+    {
+        public MainTabbedPage()
+        {
+            // Builds the four tabs; IsEnabled and Opacity then follow the view model's IsConnected
+            // and ViewOpacity.
+            InitializeComponent();
+        }
+    }
+}

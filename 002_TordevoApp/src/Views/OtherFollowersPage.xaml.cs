@@ -1,0 +1,17 @@
+using Tordevo.App.ViewCells;
+
+using Xamarin.Forms;
+
+using Essential.Interfaces;
+
+namespace Tordevo.App.Views
+{
+    public partial class OtherFollowersPage : ContentPage
+    {
+        public OtherFollowersPage()
+        {
+            // Loading the XAML also has Prism autowire this page's view model.
+            InitializeComponent();
+        }
+    }
+}
