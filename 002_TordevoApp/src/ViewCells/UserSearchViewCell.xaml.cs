@@ -1,6 +1,5 @@
 using Tordevo.App.CustomControls;
 using Tordevo.App.Helpers;
-using Tordevo.Data.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

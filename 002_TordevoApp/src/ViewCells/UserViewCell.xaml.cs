@@ -1,4 +1,3 @@
-using Tordevo.Data.DTOs;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

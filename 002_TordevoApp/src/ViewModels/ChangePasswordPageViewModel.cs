@@ -4,7 +4,6 @@ using Prism.Mvvm;
 using Prism.Navigation;
 using Prism.Services;
 using Tordevo.API;
-using Tordevo.Data.Models;
 using Xamarin.Essentials;
 
 namespace Tordevo.App.ViewModels

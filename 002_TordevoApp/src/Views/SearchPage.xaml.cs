@@ -1,7 +1,5 @@
 using Prism.Navigation;
 using Tordevo.App.ViewCells;
-using Tordevo.Data.Models;
-using Tordevo.Data.Utils;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;

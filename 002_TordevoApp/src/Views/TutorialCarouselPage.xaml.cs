@@ -1,6 +1,5 @@
 using Tordevo.App.ViewModels;
 using Tordevo.App.ViewModels.Base;
-using Tordevo.Data.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
