@@ -1,0 +1,16 @@
+// Stand-in for AWS Cognito sign-in: the identity pool is not here, so every identity gets the
+// same fixed stand-in keys, which only the push-service stand-in accepts.
+using Amazon;
+using Amazon.Runtime;
+
+namespace Amazon.CognitoIdentity
+{
+    public class CognitoAWSCredentials : AWSCredentials
+    {
+        public CognitoAWSCredentials(string identityPoolId, RegionEndpoint region)
+        {
+        }
+
+        public override ImmutableCredentials GetCredentials() => new ImmutableCredentials("STANDINACCESSKEY", "stand-in-secret-key", null);
+    }
+}
