@@ -6,11 +6,53 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using Tordevo.App.Interfaces;
+using Tordevo.API;
+
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
 
 namespace Tordevo.App {
 	public partial class App : PrismApplication {
 		public App(IPlatformInitializer initializer) : base(initializer) {
 
+		}
+
+		protected override void RegisterTypes(IContainerRegistry containerRegistry)
+		{
+			containerRegistry.RegisterSingleton<ITordevoAPIService, TordevoAPIService>();
+
+			containerRegistry.RegisterForNavigation<Views.AcceptEulaPage>();
+			containerRegistry.RegisterForNavigation<Views.ChangePasswordPage>();
+			containerRegistry.RegisterForNavigation<Views.DebugPage>();
+			containerRegistry.RegisterForNavigation<Views.FollowersPage>();
+			containerRegistry.RegisterForNavigation<Views.ForgotPasswordPage>();
+			containerRegistry.RegisterForNavigation<Views.FullPostPage>();
+			containerRegistry.RegisterForNavigation<Views.GroupContentPage>();
+			containerRegistry.RegisterForNavigation<Views.LoginPage>();
+			containerRegistry.RegisterForNavigation<Views.MainPage>();
+			containerRegistry.RegisterForNavigation<Views.MainTabbedPage>();
+			containerRegistry.RegisterForNavigation<Views.MessengerPage>();
+			containerRegistry.RegisterForNavigation<Views.NewPostPage>();
+			containerRegistry.RegisterForNavigation<Views.NewsfeedPage>();
+			containerRegistry.RegisterForNavigation<Views.NoConnectionPage>();
+			containerRegistry.RegisterForNavigation<Views.NotificationsPage>();
+			containerRegistry.RegisterForNavigation<Views.OtherFollowersPage>();
+			containerRegistry.RegisterForNavigation<Views.OtherUsersProfilePage>();
+			containerRegistry.RegisterForNavigation<Views.PlayListContentPage>();
+			containerRegistry.RegisterForNavigation<Views.ProfileImageEditPage>();
+			containerRegistry.RegisterForNavigation<Views.ProfilePage>();
+			containerRegistry.RegisterForNavigation<Views.SearchPage>();
+			containerRegistry.RegisterForNavigation<Views.SelectGroupPage>();
+			containerRegistry.RegisterForNavigation<Views.SelectNewsfeedGroupPage>();
+			containerRegistry.RegisterForNavigation<Views.SelectPlayListPage>();
+			containerRegistry.RegisterForNavigation<Views.SettingsPage>();
+			containerRegistry.RegisterForNavigation<Views.SignUpEmailPage>();
+			containerRegistry.RegisterForNavigation<Views.SignUpFirstNamePage>();
+			containerRegistry.RegisterForNavigation<Views.SignUpLastNamePage>();
+			containerRegistry.RegisterForNavigation<Views.SignUpPage>();
+			containerRegistry.RegisterForNavigation<Views.SignUpPasswordPage>();
+			containerRegistry.RegisterForNavigation<Views.SignUpUsernamePage>();
+			containerRegistry.RegisterForNavigation<Views.StartupPage>();
+			containerRegistry.RegisterForNavigation<Views.TutorialCarouselPage>();
 		}
 
 		protected async override void OnInitialized() {

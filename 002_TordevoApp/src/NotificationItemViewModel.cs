@@ -59,16 +59,16 @@ namespace Tordevo.App
                 case NotificationType.Share:
                     msg = "Shared your post";
                     break;
-                case NotificationType.Tag:
+                case NotificationType.TaggedUser:
                     msg = "Tagged you in a post";
                     break;
-                case NotificationType.Follow:
+                case NotificationType.FollowUser:
                     msg = "Followed you";
                     break;
                 case NotificationType.Welcome:
                     msg = "Welcome to Tordevo!";
                     break;
-                case NotificationType.Group:
+                case NotificationType.AddedToGroup:
                     msg = "You have been added to a group";
                     break;
             }

@@ -11,7 +11,6 @@ using AndroidX.Core.App;
 using Android.Graphics;
 using Android.Views;
 using static Android.Views.View;
-using Tordevo.App.Enums;
 
 namespace Tordevo.App.Droid
 {

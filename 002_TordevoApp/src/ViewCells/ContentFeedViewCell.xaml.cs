@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Tordevo.App.CustomControls;
-using Tordevo.App.Helpers;
 
 namespace Tordevo.App.ViewCells
 {

@@ -1,5 +1,4 @@
 using Tordevo.App.CustomControls;
-using Tordevo.App.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

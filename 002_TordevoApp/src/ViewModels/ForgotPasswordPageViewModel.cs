@@ -16,6 +16,7 @@ namespace Tordevo.App.ViewModels
         bool _isBusy;
         bool _passwordResetIsVisible;
         bool _passwordResetFailIsVisible;
+        bool _userEntryIsVisible = true;
 
         ITordevoAPIService _apiService;
         INavigationService _navigationService;
@@ -46,6 +47,7 @@ namespace Tordevo.App.ViewModels
             {
                 _submitActive = true;
                 IsBusy = true;
+                UserEntryIsVisible = false;
                 UpdateCommands();
 
                 // The entry sent here is already trimmed by the setter.
@@ -62,6 +64,7 @@ namespace Tordevo.App.ViewModels
 
                 UpdateCommands();
                 IsBusy = false;
+                UserEntryIsVisible = true;
                 _submitActive = false;
             }
         }
@@ -117,6 +120,15 @@ namespace Tordevo.App.ViewModels
         {
             get => _isBusy;
             set => SetProperty(ref _isBusy, value);
+        }
+
+        /// <summary>
+        /// The entry and its buttons give way to the busy indicator while a reset is sent.
+        /// </summary>
+        public bool UserEntryIsVisible
+        {
+            get => _userEntryIsVisible;
+            set => SetProperty(ref _userEntryIsVisible, value);
         }
 
         public bool PasswordResetIsVisible

@@ -69,25 +69,25 @@ namespace Tordevo.App.ViewModels
 
             foreach (IPublicProfile user in SelectedGroup.Members)
             {
-                UserItemViewModel thisUser = new UserItemViewModel((PublicProfile)user) { PageDialogService = _pageDialogService, APIService = _apiService, GroupForThisUser = SelectedGroup };
+                UserItemViewModel thisUser = new UserItemViewModel((PublicProfile)user) { PageDialogService = _pageDialogService, APIService = _apiService, NavigationService = _navigationService, GroupForThisUser = SelectedGroup };
                 if (thisProfileIsAdmin)
                 {
                     if (user.UserName == _apiService.UserProfile.PublicProfileInfo.UserName)
                     {
-                        thisUser.ThisGroupDisplayOption = GroupDisplayOption.ThisCurrentUser;
+                        thisUser.ThisGroupDisplayOption = GroupDisplayOption.ShowGroupAdmin;
                     }
                     else
                     {
-                        thisUser.ThisGroupDisplayOption = GroupDisplayOption.ThisUser;
+                        thisUser.ThisGroupDisplayOption = GroupDisplayOption.RemoveUser;
                     }
                 }
                 else if (user.UserName == _apiService.UserProfile.PublicProfileInfo.UserName)
                 {
-                    thisUser.ThisGroupDisplayOption = GroupDisplayOption.ThisUser;
+                    thisUser.ThisGroupDisplayOption = GroupDisplayOption.RemoveUser;
                 }
                 else
                 {
-                    thisUser.ThisGroupDisplayOption = GroupDisplayOption.ThisUserNoEdit;
+                    thisUser.ThisGroupDisplayOption = GroupDisplayOption.ShowGroupUser;
                 }
 
                 userList.Add(thisUser);

@@ -30,7 +30,7 @@ namespace Tordevo.App.ViewModels
         private bool    _followersListIsVisible;
         private bool    _followingListIsVisible;
 
-        private FollowerItemViewModel   _selectedFollowerItemViewModel;
+        private FollowingItemViewModel   _selectedFollowerItemViewModel;
         private FollowingItemViewModel  _selectedFollowingItemViewModel;
 
 
@@ -227,7 +227,7 @@ namespace Tordevo.App.ViewModels
             set { SetProperty(ref _followingListIsVisible, value); }
         }
 
-        public FollowerItemViewModel SelectedFollowerItemViewModel
+        public FollowingItemViewModel SelectedFollowerItemViewModel
         {
             get { return _selectedFollowerItemViewModel; }
             set

@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace Tordevo.App.Views
 {
-    [XamlFilePath("Views\\MainPage.xaml")]
     public partial class MainPage : ContentPage
     {
         public MainPage()

@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace Tordevo.App.Views
 {
-    [XamlFilePath("Views\\MainTabbedPage.xaml")]
     public partial class MainTabbedPage : TabbedPage
     {
         public MainTabbedPage()

@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace Tordevo.App.Views
 {
-    [XamlFilePath("Views\\MessengerPage.xaml")]
     public partial class MessengerPage : ContentPage
     {
         public MessengerPage()

@@ -2,7 +2,6 @@ using Tordevo.App.ViewCells;
 
 using Xamarin.Forms;
 
-using Essential.Interfaces;
 
 namespace Tordevo.App.Views
 {

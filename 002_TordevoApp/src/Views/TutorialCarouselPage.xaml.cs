@@ -1,5 +1,4 @@
 using Tordevo.App.ViewModels;
-using Tordevo.App.ViewModels.Base;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
