@@ -3,6 +3,9 @@ using Android.Media;
 using Android.Net;
 using Tordevo.App.Interfaces;
 using System.Threading.Tasks;
+using Tordevo.App.Droid;
+
+[assembly: Xamarin.Forms.Dependency(typeof(AudioPlayer))]
 
 namespace Tordevo.App.Droid
 {

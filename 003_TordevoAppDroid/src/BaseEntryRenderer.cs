@@ -7,6 +7,8 @@ using Tordevo.App.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(BaseEntry), typeof(BaseEntryRenderer))]
+
 namespace Tordevo.App.Droid
 {
   /// <summary>

@@ -4,6 +4,8 @@ using Tordevo.App.Droid;
 using System.ComponentModel;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportCell(typeof(ExtendedViewCell), typeof(ExtendedViewCellRenderer))]
+
 namespace Tordevo.App.Droid
 {
   /// <summary>

@@ -34,7 +34,7 @@ namespace Tordevo.App.Droid
     {
       base.OnNewToken(p0);
 
-      await SNSUtils.RegisterDevice(SNSUtils.Platform.GCM, p0);
+      await SNSUtils.RegisterDevice(SNSUtils.Platform.Android, p0);
     }
   }
 }

@@ -5,6 +5,9 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Tordevo.App.Interfaces;
+using Tordevo.App.Droid;
+
+[assembly: Xamarin.Forms.Dependency(typeof(OpenAppAndroid))]
 
 namespace Tordevo.App.Droid
 {
