@@ -221,12 +221,12 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         /// <summary>
-        /// The images and labels a text-less button lies over in the same grid cell: the button
-        /// is named by them.
+        /// What a text-less button lies over in the same grid cell (images, labels, or a layout of
+        /// them): the button is named by it, and it is not shown again.
         /// </summary>
         private static HashSet<Element> CoveredImages(Grid grid) =>
-            new HashSet<Element>(grid.Children.Where(v => v is Image || v is Label).Where(v => grid.Children.OfType<Button>()
-                .Any(b => b.IsVisible && string.IsNullOrEmpty(b.Text) && SameCell(b, v))));
+            new HashSet<Element>(grid.Children.Where(v => !(v is Button) && grid.Children.OfType<Button>()
+                .Any(b => b.IsVisible && string.IsNullOrEmpty(b.Text) && SameCell(b, v)) && Describe(v) != ""));
 
         private static bool SameCell(View a, View b) => Grid.GetRow(a) == Grid.GetRow(b) && Grid.GetColumn(a) == Grid.GetColumn(b);
 
@@ -234,11 +234,33 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (!string.IsNullOrEmpty(button.Text))
                 return $"\"{button.Text}\"";
-            var under = (button.Parent as Grid)?.Children.FirstOrDefault(v => v.IsVisible && (v is Image || v is Label) && SameCell(v, button));
-            if (under is Label label)
-                return $"\"{label.FormattedText?.ToString() ?? label.Text}\"";
-            var source = Source((under as Image)?.Source) ?? Source(button.ImageSource);
-            return source != null ? $"({source})" : "(no label)";
+            var under = (button.Parent as Grid)?.Children.Where(v => !(v is Button) && SameCell(v, button)).Select(Describe).Where(d => d != "") ?? Enumerable.Empty<string>();
+            var name = string.Join(" ", under);
+            if (name == "" && button.ImageSource != null)
+                name = $"({Source(button.ImageSource)})";
+            return name != "" ? name : "(no label)";
+        }
+
+        /// <summary>
+        /// A visible image as (file), a label as "text", a layout as what it holds.
+        /// </summary>
+        private static string Describe(View view)
+        {
+            if (!view.IsVisible)
+                return "";
+            switch (view)
+            {
+                case Image image:
+                    var source = Source(image.Source);
+                    return source != null ? $"({source})" : "";
+                case Label label:
+                    var text = label.FormattedText?.ToString() ?? label.Text;
+                    return string.IsNullOrWhiteSpace(text) ? "" : $"\"{text.Trim()}\"";
+                case Layout layout:
+                    return string.Join(" ", ((IElementController)layout).LogicalChildren.OfType<View>().Select(Describe).Where(d => d != ""));
+                default:
+                    return "";
+            }
         }
 
         private static string Source(ImageSource source)

@@ -38,6 +38,56 @@ namespace Tordevo.Tests
         }
 
         /// <summary>
+        /// Runs setup through the first commit's API client, as another phone would.
+        /// </summary>
+        public void Api(Func<TordevoAPIService, System.Threading.Tasks.Task> action)
+        {
+            using var api = new TordevoAPIService();
+            action(api).GetAwaiter().GetResult();
+        }
+
+        public void Follow(string userName, string followed) => Api(async api =>
+        {
+            await api.GetUserProfileAsync(userName);
+            await api.FollowUserAsync(userName, new Data.PublicProfile { UserName = followed });
+        });
+
+        /// <summary>
+        /// A post of a catalogue-like song by the user, optionally to a group; answers its id.
+        /// </summary>
+        public string NewPost(string userName, string status, string title = "Slow River", string groupId = null)
+        {
+            Api(api => api.NewPostAsync(new Data.Post
+            {
+                User = new Data.PublicProfile { UserName = userName },
+                Status = status,
+                Song = new Data.Song { Title = title, Artist = "Mira Vale", PlayLink = "spotify:track:x", PreviewLink = "https://previews.musicshare.example/1/x.m4a", CoverArtLink = "https://art.musicshare.example/x.jpg", ExplicitContent = "false" }
+            }, groupId));
+            lock (Server.Store.Lock)
+                return Server.Store.Posts.Last(p => p.UserName == userName).Id;
+        }
+
+        /// <summary>
+        /// The number of the list row whose cell shows the text.
+        /// </summary>
+        public int FindRow(string text)
+        {
+            var row = 0;
+            foreach (var line in Screen.Split('\n'))
+            {
+                var match = Regex.Match(line, @"^\s*\[(\d+)\] row");
+                if (match.Success)
+                    row = int.Parse(match.Groups[1].Value);
+                else if (row > 0 && line.Contains(text))
+                    return row;
+            }
+            Assert.Fail($"No row shows '{text}':\n{Screen}");
+            return 0;
+        }
+
+        public string TapRow(string text) => Phone.Tap(FindRow(text));
+
+        /// <summary>
         /// The number of the first element on the screen whose line holds the text.
         /// </summary>
         public int Find(string text)
