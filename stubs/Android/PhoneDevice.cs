@@ -101,7 +101,22 @@ namespace Android.StandIn
             return (message != null ? message + Environment.NewLine : "") + Screen;
         }
 
-        public static string Screen => Main.Invoke(() => Platform.Screen);
+        public static string Screen
+        {
+            get
+            {
+                var screen = Main.Invoke(() => Platform.Screen);
+                var picking = (string)Picker.GetProperty("PendingRequest").GetValue(null);
+                return picking == null ? screen : screen + $"-- photo picker: {picking} (answer with the path of a picture, or back) --" + Environment.NewLine;
+            }
+        }
+
+        /// <summary>
+        /// Xamarin.Essentials' photo picker, which asks the phone's user for a picture file.
+        /// </summary>
+        private static Type Picker => Load("Xamarin.Essentials").GetType("Xamarin.Essentials.MediaPicker");
+
+        private static bool IsPicking => Picker.GetProperty("PendingRequest").GetValue(null) != null;
 
         /// <summary>
         /// One action as a user types it: type N TEXT, done N, tap N, answer TEXT, back, sleep,
@@ -115,13 +130,15 @@ namespace Android.StandIn
             int Number() => int.TryParse(parts.ElementAtOrDefault(1), out var n) ? n : throw new InvalidOperationException($"'{verb}' needs an element number.");
             try
             {
+                if (IsPicking && (verb == "type" || verb == "done" || verb == "tap"))
+                    throw new InvalidOperationException("The photo picker is open: answer with the path of a picture, or press back.");
                 switch (verb)
                 {
                     case "type": Main.Send(_ => Platform.Type(Number(), parts.ElementAtOrDefault(2) ?? ""), null); break;
                     case "done": Main.Send(_ => Platform.Done(Number()), null); break;
                     case "tap": Main.Send(_ => Platform.Tap(Number()), null); break;
                     case "answer": Main.Send(_ => Answer(Rest(1)), null); break;
-                    case "back": Main.Send(_ => Platform.Back(), null); break;
+                    case "back": Main.Send(_ => Back(), null); break;
                     case "sleep": Main.Send(_ => { _activity.Pause(); _activity.Stop(); }, null); break;
                     case "resume": Main.Send(_ => { _activity.Start(); _activity.Resume(); }, null); break;
                     case "push": Messaging(service => service.OnMessageReceived(new RemoteMessage(new Dictionary<string, string> { ["message"] = Rest(1) }))); break;
@@ -144,8 +161,18 @@ namespace Android.StandIn
         {
             if (Platform.HasDialog)
                 Platform.Answer(text);
+            else if (IsPicking)
+                Picker.GetMethod("Answer").Invoke(null, new object[] { text });
             else
                 throw new InvalidOperationException("Nothing on the screen asks for an answer.");
+        }
+
+        private static void Back()
+        {
+            if (!Platform.HasDialog && IsPicking)
+                Picker.GetMethod("Answer").Invoke(null, new object[] { null });
+            else
+                Platform.Back();
         }
 
         /// <summary>

@@ -228,13 +228,18 @@ namespace Xamarin.Forms.Platform.Android
             new HashSet<Element>(grid.Children.Where(v => !(v is Button) && grid.Children.OfType<Button>()
                 .Any(b => b.IsVisible && string.IsNullOrEmpty(b.Text) && SameCell(b, v)) && Describe(v) != ""));
 
-        private static bool SameCell(View a, View b) => Grid.GetRow(a) == Grid.GetRow(b) && Grid.GetColumn(a) == Grid.GetColumn(b);
+        /// <summary>
+        /// The view's grid cell lies within the cells the button spans.
+        /// </summary>
+        private static bool SameCell(View button, View view) =>
+            Grid.GetRow(view) >= Grid.GetRow(button) && Grid.GetRow(view) < Grid.GetRow(button) + Grid.GetRowSpan(button)
+            && Grid.GetColumn(view) >= Grid.GetColumn(button) && Grid.GetColumn(view) < Grid.GetColumn(button) + Grid.GetColumnSpan(button);
 
         private static string ButtonName(Button button)
         {
             if (!string.IsNullOrEmpty(button.Text))
                 return $"\"{button.Text}\"";
-            var under = (button.Parent as Grid)?.Children.Where(v => !(v is Button) && SameCell(v, button)).Select(Describe).Where(d => d != "") ?? Enumerable.Empty<string>();
+            var under = (button.Parent as Grid)?.Children.Where(v => !(v is Button) && SameCell(button, v)).Select(Describe).Where(d => d != "") ?? Enumerable.Empty<string>();
             var name = string.Join(" ", under);
             if (name == "" && button.ImageSource != null)
                 name = $"({Source(button.ImageSource)})";
@@ -344,6 +349,8 @@ namespace Xamarin.Forms.Platform.Android
 
         private object TargetAt(int number)
         {
+            if (_dialogs.Count > 0)
+                throw new InvalidOperationException("A dialog is open: answer it, or press back.");
             if (number < 1 || number > _targets.Count)
                 throw new InvalidOperationException($"There is no element [{number}] on the screen.");
             return _targets[number - 1];
