@@ -56,6 +56,7 @@ namespace Xamarin.Forms.Platform.Android
         private readonly BlockingCollection<(SendOrPostCallback Callback, object State)> _queue = new BlockingCollection<(SendOrPostCallback, object)>();
         private readonly Thread _thread;
         private int _pending;
+        private int _operations;
 
         public MainThread()
         {
@@ -71,6 +72,16 @@ namespace Xamarin.Forms.Platform.Android
         /// Nothing is queued or running.
         /// </summary>
         public bool IsIdle => Volatile.Read(ref _pending) == 0;
+
+        /// <summary>
+        /// The async void methods started on this thread (the app's commands and handlers) that
+        /// have not finished yet.
+        /// </summary>
+        public int Operations => Volatile.Read(ref _operations);
+
+        public override void OperationStarted() => Interlocked.Increment(ref _operations);
+
+        public override void OperationCompleted() => Interlocked.Decrement(ref _operations);
 
         private void Run()
         {
@@ -93,11 +104,23 @@ namespace Xamarin.Forms.Platform.Android
             }
         }
 
+        /// <summary>
+        /// Work posted after the app's process ended is dropped.
+        /// </summary>
         public override void Post(SendOrPostCallback d, object state)
         {
             Interlocked.Increment(ref _pending);
-            _queue.Add((d, state));
+            try
+            {
+                _queue.Add((d, state));
+            }
+            catch (InvalidOperationException)
+            {
+                Interlocked.Decrement(ref _pending);
+            }
         }
+
+        public bool IsStopped => _queue.IsAddingCompleted;
 
         public override void Send(SendOrPostCallback d, object state)
         {
@@ -141,14 +164,15 @@ namespace Xamarin.Forms.Platform.Android
     }
 
     /// <summary>
-    /// Counts the app's HTTP requests that have not been answered yet.
+    /// The app's HTTP requests that have not been answered yet, known by their activities; a
+    /// request that started before the phone was watching is not counted.
     /// </summary>
     internal sealed class NetworkActivity : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
     {
-        private static int _inFlight;
+        private static readonly ConcurrentDictionary<System.Diagnostics.Activity, bool> _inFlight = new ConcurrentDictionary<System.Diagnostics.Activity, bool>();
         private static IDisposable _subscription;
 
-        public static int InFlight => Volatile.Read(ref _inFlight);
+        public static int InFlight => _inFlight.Count;
 
         public static void Watch()
         {
@@ -164,10 +188,13 @@ namespace Xamarin.Forms.Platform.Android
 
         public void OnNext(KeyValuePair<string, object> e)
         {
+            var activity = System.Diagnostics.Activity.Current;
+            if (activity == null)
+                return;
             if (e.Key == "System.Net.Http.HttpRequestOut.Start")
-                Interlocked.Increment(ref _inFlight);
+                _inFlight[activity] = true;
             else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
-                Interlocked.Decrement(ref _inFlight);
+                _inFlight.TryRemove(activity, out _);
         }
 
         public void OnCompleted()
@@ -260,11 +287,18 @@ namespace Xamarin.Forms.Platform.Android
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
             Timer timer = null;
-            timer = new Timer(_ => MainThread.Current.Post(s =>
+            var main = MainThread.Current;
+            timer = new Timer(_ =>
             {
-                if (!callback())
+                if (main.IsStopped)
                     timer.Dispose();
-            }, null), null, interval, interval);
+                else
+                    main.Post(s =>
+                    {
+                        if (!callback())
+                            timer.Dispose();
+                    }, null);
+            }, null, interval, interval);
         }
 
         public void QuitApplication() => DeviceLog.Print("[phone] the app quit");

@@ -78,7 +78,8 @@ namespace Android.StandIn
         }
 
         /// <summary>
-        /// Waits until nothing is queued on the main thread and no request is out, for a little while.
+        /// Waits until nothing is queued on the main thread, no request is out, and the app's
+        /// handlers have finished or wait for the user (a dialog, the photo picker), for a little while.
         /// </summary>
         private static void WaitIdle()
         {
@@ -87,7 +88,8 @@ namespace Android.StandIn
             while (stable < 3 && DateTime.UtcNow < deadline)
             {
                 Thread.Sleep(15);
-                stable = Main.IsIdle && NetworkActivity.InFlight == 0 ? stable + 1 : 0;
+                var waiting = Main.Operations == 0 || Platform.HasDialog || IsPicking;
+                stable = Main.IsIdle && waiting && NetworkActivity.InFlight == 0 ? stable + 1 : 0;
             }
         }
 
