@@ -116,7 +116,7 @@ namespace Xamarin.Forms.Platform.Android
             if (page is TabbedPage tabs)
             {
                 foreach (var child in tabs.Children)
-                    Target(child, $"tab \"{child.Title ?? Source(child.IconImageSource)}\"{(child == tabs.CurrentPage ? " (selected)" : "")}");
+                    Target(child, $"tab \"{child.Title ?? Source(child.IconImageSource)}\"{(child == tabs.CurrentPage ? " (selected)" : "")}{(tabs.IsEnabled ? "" : " (disabled)")}");
                 if (tabs.CurrentPage != null)
                     RenderPage(tabs.CurrentPage);
             }
@@ -394,6 +394,8 @@ namespace Xamarin.Forms.Platform.Android
                     button.SendClicked();
                     break;
                 case Page tab when tab.Parent is TabbedPage tabs:
+                    if (!tabs.IsEnabled)
+                        throw new InvalidOperationException($"[{number}] is disabled.");
                     tabs.CurrentPage = tab;
                     break;
                 case Swipe swipe:
