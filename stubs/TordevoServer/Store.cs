@@ -130,7 +130,7 @@ namespace TordevoServer
                 Notify(name, actor, "Tagged User", post);
         }
 
-        public object ProfileDoc(Account a, bool rawCount = false) => new
+        public object ProfileDoc(Account a) => new
         {
             _id = a.Id,
             __v = 0,
