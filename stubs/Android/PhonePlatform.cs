@@ -181,7 +181,7 @@ namespace Xamarin.Forms.Platform.Android
                         break;
                     }
                     var children = ((IElementController)element).LogicalChildren;
-                    var hidden = element is Grid grid ? CoveredImages(grid) : null;
+                    var hidden = element is Grid grid ? CoveredViews(grid) : null;
                     foreach (var child in children)
                         RenderElement(child, hidden);
                     break;
@@ -224,14 +224,14 @@ namespace Xamarin.Forms.Platform.Android
         /// What a text-less button lies over in the same grid cell (images, labels, or a layout of
         /// them): the button is named by it, and it is not shown again.
         /// </summary>
-        private static HashSet<Element> CoveredImages(Grid grid) =>
+        private static HashSet<Element> CoveredViews(Grid grid) =>
             new HashSet<Element>(grid.Children.Where(v => !(v is Button) && grid.Children.OfType<Button>()
-                .Any(b => b.IsVisible && string.IsNullOrEmpty(b.Text) && SameCell(b, v)) && Describe(v) != ""));
+                .Any(b => b.IsVisible && string.IsNullOrEmpty(b.Text) && Covers(b, v)) && Describe(v) != ""));
 
         /// <summary>
         /// The view's grid cell lies within the cells the button spans.
         /// </summary>
-        private static bool SameCell(View button, View view) =>
+        private static bool Covers(View button, View view) =>
             Grid.GetRow(view) >= Grid.GetRow(button) && Grid.GetRow(view) < Grid.GetRow(button) + Grid.GetRowSpan(button)
             && Grid.GetColumn(view) >= Grid.GetColumn(button) && Grid.GetColumn(view) < Grid.GetColumn(button) + Grid.GetColumnSpan(button);
 
@@ -239,7 +239,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (!string.IsNullOrEmpty(button.Text))
                 return $"\"{button.Text}\"";
-            var under = (button.Parent as Grid)?.Children.Where(v => !(v is Button) && SameCell(button, v)).Select(Describe).Where(d => d != "") ?? Enumerable.Empty<string>();
+            var under = (button.Parent as Grid)?.Children.Where(v => !(v is Button) && Covers(button, v)).Select(Describe).Where(d => d != "") ?? Enumerable.Empty<string>();
             var name = string.Join(" ", under);
             if (name == "" && button.ImageSource != null)
                 name = $"({Source(button.ImageSource)})";
