@@ -398,7 +398,7 @@ namespace Tordevo.API
                 else if (NewsfeedGroup.Name != "Global" || NewsfeedGroup.Id != "")
                 {
                     await GetGroupPostsAsync(NewsfeedGroup.Id);
-                    await CheckLikesAsync(UserProfile.PublicProfileInfo.UserName, "Global");
+                    await CheckLikesAsync(UserProfile.PublicProfileInfo.UserName, NewsfeedGroup.Name);
                 }
             }
         }
@@ -1718,9 +1718,9 @@ namespace Tordevo.API
                         await GetGeneralFeedAsync(UserProfile.PublicProfileInfo.UserName, UserProfile.AllowExplicitContent);
                         await GetNewsfeedAsync("", UserProfile.AllowExplicitContent);
                     }
-                    else
+                    else if (groupID == NewsfeedGroup?.Id)
                     {
-                        // A group post refreshes only Groupfeed.
+                        // A group post refreshes only Groupfeed, and only when that group is shown.
                         await GetGroupPostsAsync(groupID);
                     }
                 }

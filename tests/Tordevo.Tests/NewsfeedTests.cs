@@ -47,7 +47,8 @@ namespace Tordevo.Tests
                 await api.GetUserGroupListAsync("alice");
                 groupId = api.UserGroups.Single().Id;
             });
-            session.NewPost("alice", "Band news", groupId: groupId);
+            var bandNews = session.NewPost("alice", "Band news", groupId: groupId);
+            session.Api(api => api.AddLikeToPostAsync(bandNews, "alice"));
 
             var screen = session.LogIn("alice");
             Assert.DoesNotContain("Bob's tune", screen);
@@ -60,7 +61,45 @@ namespace Tordevo.Tests
             session.Tap("(groupnewsfeed.png)");
             screen = session.TapRow("Band");
             Assert.Contains("Band news", screen);
+            Assert.Contains("(likepurple.png) \"1\"", screen);
             Assert.DoesNotContain("Bob's tune", screen);
+        }
+
+        [Fact]
+        public void APostToAGroupLeavesTheShownGroupsFeedAsItIs()
+        {
+            using var session = new PhoneSession();
+            session.AddUser("alice");
+            string jazz = null;
+            session.Api(async api =>
+            {
+                await api.GetUserGroupListAsync("alice");
+                await api.NewGroupAsync("Jazz Cats", "alice");
+                await api.NewGroupAsync("Blues Club", "alice");
+                await api.GetUserGroupListAsync("alice");
+                jazz = api.UserGroups.Single(g => g.Name == "Jazz Cats").Id;
+            });
+            session.NewPost("alice", "Jazz news", groupId: jazz);
+            session.LogIn("alice");
+            session.Tap("(groupnewsfeed.png)");
+            session.TapRow("Jazz Cats");
+
+            session.Type("Enter Title or Artist", "copper");
+            session.Phone.Done(session.Find("Enter Title or Artist"));
+            session.TapRow("Copper Morning");
+            session.Type("Enter Caption", "Blues only");
+            session.Tap("(songsearchgroup.png)");
+            session.TapRow("Blues Club");
+            var post = Regex.Matches(session.Screen, @"\[(\d+)\] button \(search.png\)").Last().Groups[1].Value;
+            var screen = session.Phone.Tap(int.Parse(post));
+
+            Assert.Matches(@"NewsfeedPage ==[^=]*\nJazz Cats\r?\n", screen);
+            Assert.Contains("Jazz news", screen);
+            Assert.DoesNotContain("Blues only", screen);
+            session.Tap("(groupnewsfeed.png)");
+            screen = session.TapRow("Blues Club");
+            Assert.Contains("Blues only", screen);
+            Assert.DoesNotContain("Jazz news", screen);
         }
 
         [Fact]
@@ -68,6 +107,11 @@ namespace Tordevo.Tests
         {
             using var session = new PhoneSession();
             session.AddUser("alice");
+            lock (session.Server.Store.Lock)
+            {
+                for (var i = 0; i < 24; i++)
+                    session.Server.Store.Posts.Add(new TordevoServer.PostRec { Id = "p" + i, UserName = "alice", Status = "post " + i, Date = System.DateTime.UtcNow, Song = new TordevoServer.SongRec { Title = "Slow River", Artist = "Mira Vale", ExplicitContent = "false" } });
+            }
             session.NewPost("alice", "An older post");
             session.LogIn("alice");
 
@@ -88,6 +132,8 @@ namespace Tordevo.Tests
 
             Assert.Contains("== NewsfeedPage ==", screen);
             Assert.True(session.FindRow("Morning tune") < session.FindRow("An older post"));
+            // The feed is reloaded from its first page, and the next page loads again.
+            Assert.Equal(26, Regex.Matches(screen, @"\] row").Count);
             Assert.Equal(2, session.Server.Store.Posts.Single(p => p.Status == "Morning tune").Song.Provider);
         }
 

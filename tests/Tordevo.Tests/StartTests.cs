@@ -51,6 +51,8 @@ namespace Tordevo.Tests
             session.AddUser("alice", acceptedTerms: false);
             var screen = session.LogIn("alice");
             Assert.Contains("== AcceptEulaPage ==", screen);
+            session.Tap("button \"Privacy Policy\"");
+            Assert.Contains("[launcher] open https://tordevo.example/index.php/privacy-policy", session.Phone.Output);
             screen = session.Tap("I Agree with the Terms and Conditions");
             Assert.Contains("== MainTabbedPage ==", screen);
             Assert.True(session.Server.Store.User("alice").AcceptedEULA);

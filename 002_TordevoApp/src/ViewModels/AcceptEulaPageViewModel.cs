@@ -41,7 +41,7 @@ namespace Tordevo.App.ViewModels
         public async Task OpenTordevoWebAsync(string url)
         {
 
-            if (await Launcher.CanOpenAsync("https://"))
+            if (await Launcher.CanOpenAsync(url))
                 await Launcher.OpenAsync(url);
         }
 

@@ -340,8 +340,11 @@ namespace Tordevo.App.ViewModels
             };
 
             _apiService.ProfilePostsIndex = 0;
+            _apiService.ReachedProfilePostsEnd = false;
             _apiService.GeneralfeedIndex = 0;
+            _apiService.ReachedGeneralfeedEnd = false;
             _apiService.NewsfeedIndex = 0;
+            _apiService.ReachedNewsfeedEnd = false;
 
             if (_postGroups.Count == 0)
             {
