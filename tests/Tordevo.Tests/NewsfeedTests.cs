@@ -165,6 +165,10 @@ namespace Tordevo.Tests
             var screen = session.LogIn("alice");
             Assert.Equal(25, Regex.Matches(screen, @"\] row").Count);
             Assert.Contains("post 0", screen);
+
+            session.Tap("(groupnewsfeed.png)");
+            screen = session.TapRow("Home");
+            Assert.Equal(25, Regex.Matches(screen, @"\] row").Count);
         }
 
         [Fact]

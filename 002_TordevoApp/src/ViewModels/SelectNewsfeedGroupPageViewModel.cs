@@ -129,10 +129,13 @@ namespace Tordevo.App.ViewModels
         }
 
         /// <summary>
-        /// The service loads the chosen group's feed when its NewsfeedGroup is set.
+        /// The service loads the chosen group's feed when its NewsfeedGroup is set; Home from its
+        /// first page.
         /// </summary>
         async void SelectGroup(Group group)
         {
+            _apiService.GeneralfeedIndex = 0;
+            _apiService.ReachedGeneralfeedEnd = false;
             _apiService.NewsfeedGroup = group;
             await _navigationService.GoBackAsync();
         }
