@@ -1,5 +1,6 @@
-// Stand-in for the app's web server: every path of TordevoAPIStrings that the app's client calls,
-// each a POST with a form body, answered in the wire format the client reads.
+// Stand-in for the app's web server: every path of TordevoAPIStrings that the app calls, each a
+// POST with a form body, answered in the wire format the client reads. A login gives the client a
+// session cookie, which tells whose playlists a removal acts on.
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Http;
@@ -74,11 +75,16 @@ namespace TordevoServer
 
             #region Account
 
-            P("/login", f =>
+            Post(app, "/login", (f, request) =>
             {
                 var a = s.Find(f["email"]);
-                return a != null && a.Password == f["password"] ? Results.Ok("Logged in") : Results.Unauthorized();
-            });
+                if (a == null || a.Password != f["password"])
+                    return Results.Unauthorized();
+                var token = Guid.NewGuid().ToString("N");
+                s.Sessions[token] = a.UserName;
+                request.HttpContext.Response.Cookies.Append("session", token);
+                return Results.Ok("Logged in");
+            }, s);
             P("/signup", f =>
             {
                 string name = f["username"], email = f["email"];
@@ -311,18 +317,17 @@ namespace TordevoServer
                 __v = 0,
                 PlayList = new { p.User, p.Name, comment = new string[0], Songs = p.Songs.Select(s.SongDoc) }
             })));
-            P("/remove_song", f =>
+            Post(app, "/remove_song", (f, request) =>
             {
-                var list = s.PlayLists.FirstOrDefault(p => p.Name == f["playlistname"]);
+                var list = s.PlayLists.FirstOrDefault(p => p.User == s.SessionUser(request) && p.Name == f["playlistname"]);
                 var song = list?.Songs.FirstOrDefault(x => x.Title == f["title"] && x.Artist == f["artist"] && x.PlayLink == f["playlink"] && x.PreviewLink == f["previewlink"]);
                 if (song == null)
                     return Results.NotFound("No song");
                 list.Songs.Remove(song);
                 return Results.Ok("Removed");
-            });
-            P("/remove_playlist", f => s.PlayLists.RemoveAll(p => p.Name == f["playlistname"]) > 0 ? Results.Ok("Removed") : Results.NotFound("No playlist"));
-            // The client sends only the new name, so no playlist can be told apart to rename.
-            P("/rename_playlist", f => Results.BadRequest("Failed: no playlist named"));
+            }, s);
+            Post(app, "/remove_playlist", (f, request) => s.PlayLists.RemoveAll(p => p.User == s.SessionUser(request) && p.Name == f["playlistname"]) > 0
+                ? Results.Ok("Removed") : Results.NotFound("No playlist"), s);
 
             #endregion
 
@@ -542,7 +547,6 @@ namespace TordevoServer
                     return Results.BadRequest("Failed: unknown provider");
                 return Json(Songs(f, provider == "apple" ? 2 : 1).Select(s.SongDoc));
             });
-            P("/search_album", f => Json(new string[0]));
             P("/search_username", f =>
             {
                 string text = f["username"];

@@ -63,6 +63,8 @@ namespace TordevoServer
 
         public readonly object Lock = new object();
         public readonly List<Account> Accounts = new List<Account>();
+        /// <summary>Session cookie → the user who logged in with it.</summary>
+        public readonly Dictionary<string, string> Sessions = new Dictionary<string, string>();
         /// <summary>Follow edges (follower, followed), newest last.</summary>
         public readonly List<(string Follower, string Followed)> Follows = new List<(string, string)>();
         public readonly HashSet<(string User, string Subscribed)> Subscriptions = new HashSet<(string, string)>();
@@ -89,6 +91,12 @@ namespace TordevoServer
             Accounts.FirstOrDefault(a => a.UserName == nameOrEmail || (!string.IsNullOrEmpty(a.Email) && a.Email == nameOrEmail));
 
         public Account User(string userName) => Accounts.FirstOrDefault(a => a.UserName == userName);
+
+        /// <summary>
+        /// The user whose login gave the request's session cookie, or null.
+        /// </summary>
+        public string SessionUser(HttpRequest request) =>
+            request.Cookies.TryGetValue("session", out var token) && Sessions.TryGetValue(token, out var user) ? user : null;
 
         public string Pic(string userName) => User(userName)?.ProfilePic;
 

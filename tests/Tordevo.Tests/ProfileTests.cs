@@ -53,9 +53,17 @@ namespace Tordevo.Tests
         }
 
         [Fact]
-        public void APlaylistIsMadeOnceAndShowsItsSongs()
+        public void APlaylistIsMadeOnceShowsItsSongsAndIsDeleted()
         {
             using var session = LoggedIn();
+            var song = new Data.Song { Title = "Slow River", Artist = "Mira Vale", PlayLink = "spotify:track:x", PreviewLink = "https://previews.musicshare.example/1/x.m4a", CoverArtLink = "c", Provider = 1, ExplicitContent = "false" };
+            // bob's playlist of the same name, made first, is left alone by alice's deletes.
+            session.Api(async api =>
+            {
+                await api.GetPlaylistAsync("bob");
+                await api.NewPlaylistAsync("Faves", "bob");
+                await api.AddSongToPlaylistAsync("Faves", "bob", song);
+            });
             session.LogIn("alice");
             session.Tap("tab \"profile.png\"");
             session.Tap("button \"Playlists\"");
@@ -71,7 +79,7 @@ namespace Tordevo.Tests
             session.Api(async api =>
             {
                 await api.GetPlaylistAsync("alice");
-                await api.AddSongToPlaylistAsync("Faves", "alice", new Data.Song { Title = "Slow River", Artist = "Mira Vale", PlayLink = "spotify:track:x", PreviewLink = "https://previews.musicshare.example/1/x.m4a", CoverArtLink = "c", Provider = 1, ExplicitContent = "false" });
+                await api.AddSongToPlaylistAsync("Faves", "alice", song);
             });
             session.Tap("button (search.png)");
             session.Tap("list (pull to refresh)");
@@ -83,7 +91,13 @@ namespace Tordevo.Tests
             session.Tap("(dropdown.png)");
             screen = session.Phone.Answer("Delete Song");
             Assert.DoesNotContain("Slow River", screen);
-            Assert.Empty(session.Server.Store.PlayLists.Single().Songs);
+            Assert.Empty(session.Server.Store.PlayLists.Single(p => p.User == "alice").Songs);
+
+            session.Tap("(closewhite.png)");
+            session.Tap("(dropdown.png)");
+            session.Phone.Answer("Delete Playlist");
+            var left = Assert.Single(session.Server.Store.PlayLists);
+            Assert.Equal(("bob", "Slow River"), (left.User, left.Songs.Single().Title));
         }
 
         [Fact]
