@@ -1,5 +1,5 @@
 // Stand-in for AWS Cognito sign-in: the identity pool is not here, so every identity gets the
-// same fixed stand-in keys, which only the push-service stand-in accepts.
+// same fixed stand-in keys; the push-service stand-in checks no keys.
 using Amazon;
 using Amazon.Runtime;
 

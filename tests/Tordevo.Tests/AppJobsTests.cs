@@ -32,6 +32,10 @@ namespace Tordevo.Tests
             session.Type("Re-enter password", "1234");
             screen = session.Tap("button \"Finish\"");
             Assert.Contains("Password is not acceptable", screen);
+            session.Type("entry \"Enter password\"", "sixteen_letters!");
+            session.Type("Re-enter password", "sixteen_letters!");
+            screen = session.Tap("button \"Finish\"");
+            Assert.Contains("Password is not acceptable", screen);
             Assert.Null(session.Server.Store.User("alice"));
             session.Type("entry \"Enter password\"", "secret1");
             session.Type("Re-enter password", "secret1");
@@ -125,6 +129,7 @@ namespace Tordevo.Tests
             screen = session.Tap("list (pull to refresh)");
             Assert.Contains("Bob's song", screen);
             Assert.Contains("\"alice\"", screen);
+            Assert.Contains("(profilepic.png) \"bob\"", screen);
         }
 
         [Fact]

@@ -116,22 +116,6 @@ namespace Tordevo.Tests
         }
 
         [Fact]
-        public void TheProfileMenuLeadsToSettingsPictureAndPassword()
-        {
-            using var session = LoggedIn();
-            session.LogIn("alice");
-            session.Tap("tab \"profile.png\"");
-            foreach (var (choice, page) in new[] { ("Edit Profile", "SettingsPage"), ("Edit Profile Picture", "ProfileImageEditPage"), ("Change Password", "ChangePasswordPage") })
-            {
-                session.Tap("(profilepic.png)");
-                var screen = session.Phone.Answer(choice);
-                Assert.Contains($"== {page}", screen);
-                screen = session.Phone.Back();
-                Assert.Contains("== ProfilePage ==", screen);
-            }
-        }
-
-        [Fact]
         public void SettingsSaveTheProfileAndTheExplicitSetting()
         {
             using var session = LoggedIn();

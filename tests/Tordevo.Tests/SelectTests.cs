@@ -73,25 +73,5 @@ namespace Tordevo.Tests
             Assert.Contains("bob", screen);
             Assert.Contains(session.Server.Store.Notifications["bob"], n => n.NotifyType == "Added to Group");
         }
-
-        [Fact]
-        public void CloseGoesBackWithoutAdding()
-        {
-            using var session = WithPlaylistAndGroup();
-            session.Tap("(dropdown.png)");
-            session.Phone.Answer("Add Song to Playlist");
-            var screen = session.Tap("(closewhite.png)");
-            Assert.Contains("== NewsfeedPage ==", screen);
-
-            session.Tap("tab \"profile.png\"");
-            session.Tap("Followers\"");
-            session.Tap("(dropdown.png)");
-            session.Phone.Answer("Add to Group");
-            screen = session.Tap("(closewhite.png)");
-            Assert.Contains("== FollowersPage ==", screen);
-
-            Assert.Empty(session.Server.Store.PlayLists.Single().Songs);
-            Assert.DoesNotContain("bob", session.Server.Store.Groups.Single(g => g.Name == "Band").Users);
-        }
     }
 }

@@ -11,7 +11,8 @@ using Tordevo.Data;
 namespace Tordevo.App.ViewModels
 {
     /// <summary>
-    /// The user's notifications, newest first, rebuilt whenever the service raises a change for them.
+    /// The user's notifications, in the order the server sends them, rebuilt whenever the service
+    /// raises a change for them.
     /// </summary>
     public class NotificationsPageViewModel : BindableBase
     {

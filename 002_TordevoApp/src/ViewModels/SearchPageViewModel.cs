@@ -178,8 +178,8 @@ namespace Tordevo.App.ViewModels
 
         public DelegateCommand SearchNewUserCommand { get; set; }
         /// <summary>
-        /// The users found arrive through the service's UserSearchResults; none found leaves the
-        /// results empty.
+        /// The users found arrive through the service's UserSearchResults, which it empties when
+        /// none are found; a failed call empties the results here.
         /// </summary>
         async void SearchNewUser()
         {
@@ -188,7 +188,7 @@ namespace Tordevo.App.ViewModels
                 _searchActive = true;
                 ShowSearchResults();
                 APISearchResults result = await _apiService.SearchUserNameAsync(SearchUser.Trim());
-                if (result == null || !result.ResultsAreFound)
+                if (result == null)
                 {
                     UserSearchResultViewModelList = new ObservableCollection<FollowingItemViewModel>();
                 }

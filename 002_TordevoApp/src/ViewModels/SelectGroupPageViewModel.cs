@@ -145,11 +145,7 @@ namespace Tordevo.App.ViewModels
                 return;
             _addActive = true;
             Group group = item.ThisGroup;
-            if (group.Members != null && group.Members.Exists(member => member.UserName == _user.UserName))
-            {
-                await _pageDialogService.DisplayAlertAsync("Add to Group", $"{_user.UserName} is already in {group.Name}.", "OK");
-            }
-            else if (await _apiService.AddUserToGroupAsync(group.Name, _user))
+            if (await _apiService.AddUserToGroupAsync(group.Name, _user))
             {
                 await _apiService.GetUserGroupListAsync(UserName);
                 await _pageDialogService.DisplayAlertAsync("Add to Group", $"{_user.UserName} was added to {group.Name}.", "OK");
