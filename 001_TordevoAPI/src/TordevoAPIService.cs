@@ -1198,7 +1198,7 @@ namespace Tordevo.API
         public async Task<bool> GetNewsfeedAsync(string userName, bool ExplicitContent)
         {
             //Local variables
-            bool result = true;
+            bool result = false;
 
             //The end point requires the following post values:
             FormUrlEncodedContent content = new FormUrlEncodedContent(new[]
@@ -1829,10 +1829,14 @@ namespace Tordevo.API
             });
 
             // There is no try here: a timeout or network error reaches the caller as an exception,
-            // and the local list is not touched.
+            // and the local list is not touched; nor is it when the server refuses the song.
             HttpResponseMessage AddSongToPlaylistResult = await Client.PostAsync(TordevoAPIStrings.AddSongToPlaylistEndPoint, content);
             string resultContent = await AddSongToPlaylistResult.Content.ReadAsStringAsync();
-
+            if (!AddSongToPlaylistResult.IsSuccessStatusCode)
+            {
+                return result;
+            }
+            result = true;
 
             //Update local playlist data
             foreach (PlayList pl in UserPlayLists)
@@ -2437,6 +2441,8 @@ namespace Tordevo.API
             //Update local items
             if (addCommentToPostResult.IsSuccessStatusCode)
             {
+                result = true;
+
                 //Newsfeed post update
                 if (Newsfeed != null)
                 {
@@ -3616,6 +3622,7 @@ namespace Tordevo.API
                         //Post not liked yet!
                         post.LikedByUser = false;
                     }
+                    result = true;
                 }
                 else
                 {
@@ -3623,6 +3630,7 @@ namespace Tordevo.API
                     {
                         //Post has been liked already
                         post.LikedByUser = true;
+                        result = true;
                     }
                 }
             }
@@ -5237,6 +5245,7 @@ namespace Tordevo.API
                         //Set the true values in the API
                         UserBlockedUsers = fixedList;
                     }
+                    result = true;
                 }
             }
             catch

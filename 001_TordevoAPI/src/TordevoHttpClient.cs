@@ -13,6 +13,20 @@ namespace Tordevo.API
         /// volatile so the unlocked null check sees a client fully built by another thread.
         /// </summary>
         private static volatile HttpClient _client;
+        /// <summary>
+        /// Instances not yet disposed; the shared client goes with the last of them.
+        /// </summary>
+        private static int _instances;
+        private bool _disposed;
+
+        protected TordevoHttpClient()
+        {
+            lock (_resourceLock)
+            {
+                _instances++;
+            }
+        }
+
         protected static HttpClient Client
         {
             get
@@ -41,21 +55,30 @@ namespace Tordevo.API
         }
 
         /// <summary>
-        /// Disposing any instance disposes the shared client for all instances; the next Client
+        /// Disposing the last instance not yet disposed disposes the shared client; the next Client
         /// access builds a new one.
         /// </summary>
         public virtual void Dispose(bool disposing)
         {
-            if (disposing) 
+            if (disposing && !_disposed) 
             {
-                if (_client != null)
+                lock (_resourceLock)
                 {
-                    ((IDisposable)_client).Dispose();
-                }
+                    _disposed = true;
+                    if (--_instances > 0)
+                    {
+                        return;
+                    }
 
-                // Set to null so the getter makes a new client rather than handing out a disposed
-                // one.
-                _client = null;
+                    if (_client != null)
+                    {
+                        ((IDisposable)_client).Dispose();
+                    }
+
+                    // Set to null so the getter makes a new client rather than handing out a disposed
+                    // one.
+                    _client = null;
+                }
             }
         }
     }

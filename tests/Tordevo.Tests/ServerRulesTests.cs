@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading.Tasks;
 using Tordevo.API;
 using Tordevo.Data;
@@ -36,6 +37,31 @@ namespace Tordevo.Tests
             Assert.True(await api.GetPostAsync("alice", true));
             Assert.Equal(21, api.UserPosts.Count);
             Assert.True(api.ReachedProfilePostsEnd);
+        }
+
+        [Fact]
+        public async Task AnswersSayWhatTheServerDidAndAnotherClientsEndKeepsTheSession()
+        {
+            using var server = new LiveServer();
+            using var api = new TordevoAPIService();
+            var other = new TordevoAPIService();
+            server.SignUp(api, "alice");
+            await api.NewPostAsync(NewPost("alice", "first"));
+            var post = server.Store.Posts[0].Id;
+            Assert.True(await api.AddCommentToPostAsync(post, "alice", "Nice", "id"));
+            Assert.True(await api.CheckLikesAsync("alice", new Post { Id = post }));
+            Assert.True(await api.GetBlockedUserAsync("alice"));
+
+            Assert.True(await api.LoginAsync("alice", "secret1"));
+            await api.GetPlaylistAsync("alice");
+            await api.NewPlaylistAsync("Mix", "alice");
+            var song = NewPost("alice", "").Song;
+            Assert.False(await api.AddSongToPlaylistAsync("Gone", "alice", song));
+            Assert.True(await api.AddSongToPlaylistAsync("Mix", "alice", song));
+            Assert.Single(api.UserPlayLists.Single(p => p.Name == "Mix").Songs);
+            other.Dispose();
+            Assert.True(await api.RemovePlaylistAsync("Mix"));
+            Assert.Empty(server.Store.PlayLists);
         }
     }
 }

@@ -39,7 +39,7 @@ namespace Tordevo.API.ServerData
             var Hidden = new Tordevo.Data.HiddenPost();
             try
             {
-                if(HiddenData != null)
+                if(HiddenPost?.Hidden != null)
                 {
                     Hidden.User = HiddenPost.Hidden.UserName;
                     Hidden.PostIds = new List<string>();

@@ -127,7 +127,7 @@ namespace Tordevo.App.ViewModels
         }
 
         /// <summary>
-        /// The service answers false even when the song is added, and throws when the server
+        /// The service answers false when the server refuses the song, and throws when the server
         /// cannot be reached.
         /// </summary>
         async void AddSong(PlayListItemViewModel playList)
@@ -138,9 +138,13 @@ namespace Tordevo.App.ViewModels
             string name = playList.ThisPlayList.Name;
             try
             {
-                await _apiService.AddSongToPlaylistAsync(name, _apiService.UserProfile.PublicProfileInfo.UserName, _song);
-                await _pageDialogService.DisplayAlertAsync("Add Song", $"{_song.Title} was added to {name}.", "OK");
-                await _navigationService.GoBackAsync();
+                if (await _apiService.AddSongToPlaylistAsync(name, _apiService.UserProfile.PublicProfileInfo.UserName, _song))
+                {
+                    await _pageDialogService.DisplayAlertAsync("Add Song", $"{_song.Title} was added to {name}.", "OK");
+                    await _navigationService.GoBackAsync();
+                }
+                else
+                    await _pageDialogService.DisplayAlertAsync("Add Song", $"{_song.Title} could not be added to {name}.", "OK");
             }
             catch (System.Exception)
             {
