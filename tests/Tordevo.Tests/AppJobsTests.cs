@@ -77,13 +77,25 @@ namespace Tordevo.Tests
             session.Tap("tab \"profile.png\"");
             session.Tap("(profilepic.png)");
             session.Phone.Answer("Change Password");
+            session.Type("Old Password", "secret2");
+            session.Type("entry \"New Password\"", "better2");
+            session.Type("New Password Repeat", "better2");
+            screen = session.Tap("button \"Submit\"");
+            Assert.Contains("Old Password is not correct.", screen);
+            session.Phone.Answer("Ok");
             session.Type("Old Password", "secret1");
+            session.Type("entry \"New Password\"", "bad");
+            session.Type("New Password Repeat", "bad");
+            Assert.Contains("Password is not acceptable.", session.Tap("button \"Submit\""));
+            session.Phone.Answer("Ok");
+            Assert.Equal("secret1", session.Server.Store.User("alice").Password);
             session.Type("entry \"New Password\"", "better2");
             session.Type("New Password Repeat", "better2");
             screen = session.Tap("button \"Submit\"");
             Assert.Contains("Password Changed Successfully.", screen);
             session.Phone.Answer("Ok");
             Assert.Equal("better2", session.Server.Store.User("alice").Password);
+            Assert.DoesNotContain("LoggedInPassword_Key", File.ReadAllText(Path.Combine(session.Server.DeviceData, "preferences.json")));
 
             session.Tap("(profilepic.png)");
             session.Phone.Answer("Edit Profile");

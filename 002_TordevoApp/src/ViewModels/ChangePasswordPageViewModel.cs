@@ -44,11 +44,15 @@ namespace Tordevo.App.ViewModels
         {
             IsBusy = true;
             UpdateCommands();
-            if (_apiService.PasswordAcceptableAsync(NewPasswordEntry))
+            if (OldPasswordEntry != await StartupPageViewModel.GetStoredPasswordAsync())
+            {
+                await _pageDialogService.DisplayAlertAsync("Change Password", "Old Password is not correct.", "Ok");
+            }
+            else if (_apiService.PasswordAcceptableAsync(NewPasswordEntry))
             {
                 if (await _apiService.ChangePasswordAsync(_apiService.UserProfile.PublicProfileInfo.UserName, NewPasswordEntry))
                 {
-                    Preferences.Set("LoggedInPassword_Key", NewPasswordEntry);
+                    await StartupPageViewModel.StorePasswordAsync(NewPasswordEntry);
                     await _pageDialogService.DisplayAlertAsync("Change Password", "Password Changed Successfully.", "Ok");
                 }
                 else
@@ -56,6 +60,10 @@ namespace Tordevo.App.ViewModels
                     await _pageDialogService.DisplayAlertAsync("Change Password", "Password was not changed! Please Try Again.", "Ok");
                 }
                 await _navigationService.GoBackAsync();
+            }
+            else
+            {
+                await _pageDialogService.DisplayAlertAsync("Change Password", "Password is not acceptable.", "Ok");
             }
             UpdateCommands();
             IsBusy = false;

@@ -98,7 +98,7 @@ namespace Tordevo.App.ViewModels
                         {
                             Preferences.Set("IsLoggedIn_Key", true);
                             Preferences.Set("LoggedInUserName_Key", UserNameEntry);
-                            Preferences.Set("LoggedInPassword_Key", PasswordEntry);
+                            await StartupPageViewModel.StorePasswordAsync(PasswordEntry);
                             RefreshGeneralFeed();
                             RefreshUserPosts();
                             await _apiService.GetPlaylistAsync(UserNameEntry);

@@ -136,7 +136,7 @@ namespace Tordevo.App.ViewModels
             await ImageService.Instance.InvalidateCacheAsync(CacheType.Memory);
 
             Preferences.Set("IsLoggedIn_Key", true);
-            Preferences.Set("LoggedInPassword_Key", PasswordEntry);
+            await StartupPageViewModel.StorePasswordAsync(PasswordEntry);
             Preferences.Set("LoggedInUserName_Key", NewUserProfile.PublicProfileInfo.UserName);
 
             IsBusy = true;

@@ -105,7 +105,7 @@ namespace Tordevo.App.ViewModels
             }
         }
 
-        static async Task<string> GetStoredPasswordAsync()
+        internal static async Task<string> GetStoredPasswordAsync()
         {
             try
             {
@@ -119,7 +119,7 @@ namespace Tordevo.App.ViewModels
             }
         }
 
-        static async Task<bool> StorePasswordAsync(string password)
+        internal static async Task<bool> StorePasswordAsync(string password)
         {
             try
             {
