@@ -4348,11 +4348,11 @@ namespace Tordevo.API
                         //Cycle through the newsfeed and make sure the user sharing a post is updated properly for already shared
                         //posts.
                         //Check if the current post id is in the existing post id list
-                        foreach (Post thisPost in Newsfeed)
+                        foreach (Post thisPost in Newsfeed ?? new List<Post>())
                         {
                             bool breakOut = false;
-                            // Newsfeed must not be null here. The post counts as shared by the
-                            // user when some newsfeed entry is the user's share of it.
+                            // A newsfeed not yet loaded has no entries. The post counts as shared
+                            // by the user when some newsfeed entry is the user's share of it.
                             if (thisPost.OriginalPostId == NotificationPost.Id && thisPost.SharedUserName == UserProfile.PublicProfileInfo.UserName)
                             {
                                 NotificationPost.SharedByUser = true;
@@ -4364,6 +4364,12 @@ namespace Tordevo.API
                             }
                         }
                     }
+                }
+                else
+                {
+                    // A refused fetch, such as for a deleted post, leaves NotificationPost as it
+                    // was, so it is not reported as found.
+                    return false;
                 }
             }
             catch

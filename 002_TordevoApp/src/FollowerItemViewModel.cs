@@ -198,7 +198,7 @@ namespace Tordevo.App
             if (_showItemActive == false)
             {
                 _showItemActive = true;
-                if (_navigationService != null)
+                if (_navigationService != null && APIService != null)
                 {
                     // Set before navigating, so the profile page reads the selected user from the
                     // shared service.

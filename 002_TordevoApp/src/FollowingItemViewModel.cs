@@ -158,10 +158,8 @@ namespace Tordevo.App
             if (_showItemActive == false)
             {
                 _showItemActive = true;
-                if (_navigationService != null)
+                if (_navigationService != null && APIService != null)
                 {
-                    // APIService must already be assigned here; only the navigation service is
-                    // checked before this line.
                     APIService.OtherUserName = ThisUser.UserName;
                     // When a profile page is already open, the code reloads the shared profile
                     // instead of pushing another page.

@@ -195,24 +195,33 @@ namespace Tordevo.App
             if (!_showUserActive)
             {
                 _showUserActive = true;
-                // Nothing happens until the list page assigns the navigation service, yet the flag
-                // is still reset below.
-                if (_navigationService != null)
+                try
                 {
-                    // The API service must already be set; the profile page reads the user name
-                    // from it rather than from navigation parameters.
-                    _apiService.OtherUserName = ThisNotification.OtherUserName;
-                    var currentUri = _navigationService.GetNavigationUriPath();
-                    // When the profile page is already in the stack, navigating again would push a
-                    // duplicate, so only the profile data is reloaded.
-                    if (!currentUri.Contains("OtherUsersProfilePage"))
-                        await _navigationService.NavigateAsync("OtherUsersProfilePage");
-                    else
-                        await _apiService.GetOtherUserProfileAsync(_apiService.OtherUserName);
+                    // Nothing happens until the list page assigns the navigation service, yet the
+                    // flag is still reset below.
+                    if (_navigationService != null)
+                    {
+                        // The API service must already be set; the profile page reads the user name
+                        // from it rather than from navigation parameters.
+                        _apiService.OtherUserName = ThisNotification.OtherUserName;
+                        var currentUri = _navigationService.GetNavigationUriPath();
+                        // When the profile page is already in the stack, navigating again would
+                        // push a duplicate, so only the profile data is reloaded.
+                        if (!currentUri.Contains("OtherUsersProfilePage"))
+                            await _navigationService.NavigateAsync("OtherUsersProfilePage");
+                        else
+                            await _apiService.GetOtherUserProfileAsync(_apiService.OtherUserName);
+                    }
                 }
-                // If an awaited call throws, this line is never reached and later taps are ignored
-                // for the life of this item.
-                _showUserActive = false;
+                catch (Exception)
+                {
+                    // A failed reload or navigation leaves the notification as it was; the next
+                    // tap tries again.
+                }
+                finally
+                {
+                    _showUserActive = false;
+                }
             }
         }
 
@@ -235,24 +244,36 @@ namespace Tordevo.App
             if (!_showPostActive)
             {
                 _showPostActive = true;
-                if (NavigationService != null)
+                try
                 {
-                    // The fetch stores its result on the API service; NotificationPost is read
-                    // next, so the order of these two lines matters.
-                    await APIService.GetSinglePostAsync(ThisNotification.PostID);
-                    // The post view model is given the same three services so the full post page
-                    // can act on it.
-                    var vm = new PostItemViewModel(APIService.NotificationPost);
-                    vm.APIService = APIService;
-                    vm.NavigationService = NavigationService;
-                    vm.PageDialogService = PageDialogService;
-                    var navParams = new NavigationParameters();
-                    navParams.Add("post", vm);
-                    // false opens the post read-only rather than in edit mode.
-                    navParams.Add("forEdit", false);
-                    await NavigationService.NavigateAsync("FullPostPage", navParams);
+                    if (NavigationService != null)
+                    {
+                        // The fetch stores its result on the API service; NotificationPost is read
+                        // next, so the order of these two lines matters. A failed fetch would leave
+                        // an earlier post there, so nothing is opened.
+                        if (!await APIService.GetSinglePostAsync(ThisNotification.PostID))
+                            return;
+                        // The post view model is given the same three services so the full post
+                        // page can act on it.
+                        var vm = new PostItemViewModel(APIService.NotificationPost);
+                        vm.APIService = APIService;
+                        vm.NavigationService = NavigationService;
+                        vm.PageDialogService = PageDialogService;
+                        var navParams = new NavigationParameters();
+                        navParams.Add("post", vm);
+                        // false opens the post read-only rather than in edit mode.
+                        navParams.Add("forEdit", false);
+                        await NavigationService.NavigateAsync("FullPostPage", navParams);
+                    }
                 }
-                _showPostActive = false;
+                catch (Exception)
+                {
+                    // A failed fetch or navigation opens nothing; the next tap tries again.
+                }
+                finally
+                {
+                    _showPostActive = false;
+                }
             }
         }
 

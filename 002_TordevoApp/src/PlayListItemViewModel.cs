@@ -174,7 +174,8 @@ namespace Tordevo.App
                     case "Delete Playlist":
                         // Deletes by name, so it relies on playlist names being unique for the
                         // user; the list is not refreshed here.
-                        await APIService.RemovePlaylistAsync(ThisPlayList.Name);
+                        if (APIService == null || !await APIService.RemovePlaylistAsync(ThisPlayList.Name))
+                            await PageDialogService.DisplayAlertAsync("Delete Playlist", $"{ThisPlayList.Name} could not be deleted.", "OK");
                         break;
                     default:
                         break;

@@ -866,7 +866,7 @@ namespace Tordevo.App
                         sharePost.Comments = new List<IComment>();
                         // The comments are copied into new Comment objects. The cast in the
                         // foreach throws if any item is an IComment of a different type.
-                        foreach (Comment c in ThisPost.Comments)
+                        foreach (Comment c in ThisPost.Comments ?? new List<IComment>())
                         {
                             sharePost.Comments.Add(new Comment()
                             {
@@ -883,12 +883,14 @@ namespace Tordevo.App
                         bool result = await _apiService.SharePostAsync(sharePost, null);
 
                         if (result)
+                        {
                             await PageDialogService.DisplayAlertAsync("Shared Post", "You have shared this post", "Ok");
 
-                        // The shared state and the share count are updated even when
-                        // SharePostAsync returns false.
-                        ThisPost.SharedByUser = true;
-                        ThisPost.NumberOfShares += 1;
+                            // The shared state and the share count are updated only when
+                            // SharePostAsync succeeds.
+                            ThisPost.SharedByUser = true;
+                            ThisPost.NumberOfShares += 1;
+                        }
                     }
                 }
                 _doShareActive = false;

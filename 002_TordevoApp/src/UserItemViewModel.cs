@@ -233,10 +233,10 @@ namespace Tordevo.App
                     {
                         if(this.APIService != null)
                         {
-                            // This needs GroupForThisUser to be set, otherwise reading Name fails.
-                            // The catch then swallows that error, and any API error, without
-                            // telling the user.
-                            await this.APIService.RemoveUserFromGroupAsync(this.GroupForThisUser.Name, this.ThisUser);
+                            // This needs GroupForThisUser to be set, otherwise reading Name fails;
+                            // the catch then tells the user, as a refused removal does.
+                            if (!await this.APIService.RemoveUserFromGroupAsync(this.GroupForThisUser.Name, this.ThisUser))
+                                await PageDialogService.DisplayAlertAsync("Remove from Group", $"{ThisUser.UserName} could not be removed.", "Ok");
 
                         }
                     }
@@ -244,6 +244,7 @@ namespace Tordevo.App
                     catch (Exception e)
                     {
                         string test = e.Message;
+                        await PageDialogService.DisplayAlertAsync("Remove from Group", $"{ThisUser.UserName} could not be removed.", "Ok");
 
                     }
                     
@@ -271,10 +272,8 @@ namespace Tordevo.App
         {
             if(ThisUser != null)
             {
-                if(_navigationService != null)
+                if(_navigationService != null && _apiService != null)
                 {
-                    // This uses _apiService without a null check, unlike DisplayMenu which checks
-                    // APIService first.
                     _apiService.OtherUserName = ThisUser.UserName;
                     // The navigation task is not awaited, so ShowItem returns before the page
                     // opens.

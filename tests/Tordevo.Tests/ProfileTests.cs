@@ -80,6 +80,7 @@ namespace Tordevo.Tests
             {
                 await api.GetPlaylistAsync("alice");
                 await api.AddSongToPlaylistAsync("Faves", "alice", song);
+                await api.NewPlaylistAsync("Old", "alice");
             });
             session.Tap("button (search.png)");
             session.Tap("list (pull to refresh)");
@@ -91,13 +92,17 @@ namespace Tordevo.Tests
             session.Tap("(dropdown.png)");
             screen = session.Phone.Answer("Delete Song");
             Assert.DoesNotContain("Slow River", screen);
-            Assert.Empty(session.Server.Store.PlayLists.Single(p => p.User == "alice").Songs);
+            Assert.Empty(session.Server.Store.PlayLists.Single(p => p.User == "alice" && p.Name == "Faves").Songs);
 
             session.Tap("(closewhite.png)");
             session.Tap("(dropdown.png)");
             session.Phone.Answer("Delete Playlist");
+            // "Old" is deleted on another phone first: this one says it could not delete it.
+            session.Server.Store.PlayLists.RemoveAll(p => p.Name == "Old");
             var left = Assert.Single(session.Server.Store.PlayLists);
             Assert.Equal(("bob", "Slow River"), (left.User, left.Songs.Single().Title));
+            session.Tap("(dropdown.png)");
+            Assert.Contains("Old could not be deleted.", session.Phone.Answer("Delete Playlist"));
         }
 
         [Fact]

@@ -68,6 +68,10 @@ namespace Tordevo.Tests
             Assert.Contains("== FullPostPage ==", screen);
             Assert.Contains("Alice's song", screen);
             session.Phone.Back();
+            lock (session.Server.Store.Lock)
+                session.Server.Store.Posts.RemoveAll(p => p.Id == post);
+            screen = session.Phone.Tap(session.FindRow("Commented on your post") + 2);
+            Assert.Contains("== NotificationsPage ==", screen);
             screen = session.Phone.Tap(session.FindRow("Followed you") + 1);
             Assert.Contains("== OtherUsersProfilePage ==", screen);
         }
