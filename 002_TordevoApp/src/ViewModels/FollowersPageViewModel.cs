@@ -16,7 +16,7 @@ namespace Tordevo.App.ViewModels
     /// Shows either the followers list or the followed-users list. Both are rebuilt from the API
     /// service's collections whenever the service raises a change for them.
     /// </summary>
-    public class FollowersPageViewModel : BindableBase
+    public class FollowersPageViewModel : BindableBase, IDestructible
     {
         ITordevoAPIService _apiService;
         INavigationService _navigationService;
@@ -265,6 +265,14 @@ namespace Tordevo.App.ViewModels
                 _apiService.FollowingIndex += _apiService.LoadMoreIncrement;
                 await _apiService.GetUsersIFollowAsync(_apiService.UserProfile.PublicProfileInfo.UserName, false);
             }
+        }
+
+        /// <summary>
+        /// The shared service outlives this page, so its handler goes with the page.
+        /// </summary>
+        public void Destroy()
+        {
+            _apiService.PropertyChanged -= _apiService_PropertyChanged;
         }
     }
 }

@@ -12,7 +12,7 @@ using Xamarin.Forms;
 
 namespace Tordevo.App.ViewModels
 {
-    public class GroupContentPageViewModel : BindableBase, INavigationAware, INavigatedAware
+    public class GroupContentPageViewModel : BindableBase, INavigationAware, INavigatedAware, IDestructible
     {
 
         ITordevoAPIService _apiService;
@@ -47,6 +47,7 @@ namespace Tordevo.App.ViewModels
                 {
                     if (group.Name == SelectedGroup.Name)
                     {
+                        SelectedGroup = group;
                         UpdateGroups();
                         break;
                     }
@@ -179,6 +180,14 @@ namespace Tordevo.App.ViewModels
         public void OnNavigatedFrom(INavigationParameters parameters)
         {
 
+        }
+
+        /// <summary>
+        /// The shared service outlives this page, so its handler goes with the page.
+        /// </summary>
+        public void Destroy()
+        {
+            _apiService.PropertyChanged -= _apiService_PropertyChanged;
         }
     }
 }

@@ -10,7 +10,7 @@ using Xamarin.Essentials;
 
 namespace Tordevo.App.ViewModels
 {
-    public class LoginPageViewModel : BindableBase, INavigationAware, INavigatedAware
+    public class LoginPageViewModel : BindableBase, INavigationAware, INavigatedAware, IDestructible
     {
         private readonly ITordevoAPIService _apiService;
         private readonly INavigationService _navigationService;
@@ -271,6 +271,14 @@ namespace Tordevo.App.ViewModels
         public void OnNavigatingTo(INavigationParameters parameters)
         {
 
+        }
+
+        /// <summary>
+        /// The shared service outlives this page, so its handler goes with the page.
+        /// </summary>
+        public void Destroy()
+        {
+            _apiService.PropertyChanged -= _apiService_PropertyChanged;
         }
 
 

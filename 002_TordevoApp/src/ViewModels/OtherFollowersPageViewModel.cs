@@ -13,7 +13,7 @@ namespace Tordevo.App.ViewModels
     /// Shows another member's followers and followed users as two switchable, pageable lists backed
     /// by state on the shared API service.
     /// </summary>
-    public class OtherFollowersPageViewModel : BindableBase
+    public class OtherFollowersPageViewModel : BindableBase, IDestructible
     {
         private ITordevoAPIService     _apiService;
         private INavigationService     _navigationService;
@@ -23,6 +23,7 @@ namespace Tordevo.App.ViewModels
         private double  _runtimeButtonBorderWidth;
         private double  _runtimeButtonOpacity;
         private string  _title;
+        private readonly string _otherUserName;
 
         private ObservableCollection<FollowingItemViewModel>    _followersItemViewModel;
         private ObservableCollection<FollowingItemViewModel>    _followingItemViewModel;
@@ -72,8 +73,9 @@ namespace Tordevo.App.ViewModels
             FollowersListIsVisible = true;
             FollowingListIsVisible = false;
 
-            // Read once here; later changes to OtherUserName do not update the title.
-            Title = _apiService.OtherUserName;
+            // Read once here; later changes to OtherUserName do not update the title, nor the user
+            // whose lists load more.
+            Title = _otherUserName = _apiService.OtherUserName;
 
             // Each entry receives the same dialog, navigation and API services this screen holds.
             var followersItemVMasObservable = new ObservableCollection<FollowingItemViewModel>();
@@ -286,7 +288,7 @@ namespace Tordevo.App.ViewModels
                 // For example, with LoadMoreIncrement 20 the first call moves FollowersIndex from
                 // 0 to 20. Once ReachedFollowersEnd is set, further calls do nothing.
                 _apiService.FollowersIndex += _apiService.LoadMoreIncrement;
-                await _apiService.GetUsersFollowMeAsync(_apiService.OtherUserName, true);
+                await _apiService.GetUsersFollowMeAsync(_otherUserName, true);
             }
         }
 
@@ -298,8 +300,16 @@ namespace Tordevo.App.ViewModels
                 // Same paging rule as followers, with its own offset and end flag, so the two
                 // lists page independently.
                 _apiService.FollowingIndex += _apiService.LoadMoreIncrement;
-                await _apiService.GetUsersIFollowAsync(_apiService.OtherUserName, true);
+                await _apiService.GetUsersIFollowAsync(_otherUserName, true);
             }
+        }
+
+        /// <summary>
+        /// The shared service outlives this page, so its handler goes with the page.
+        /// </summary>
+        public void Destroy()
+        {
+            _apiService.PropertyChanged -= _apiService_PropertyChanged;
         }
     }
 }

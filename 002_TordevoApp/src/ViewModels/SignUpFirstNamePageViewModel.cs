@@ -24,8 +24,12 @@ namespace Tordevo.App.ViewModels
 
         async void Next()
         {
-            prevParams.Add("firstName", FirstNameEntry);
-            await _navigationService.NavigateAsync("SignUpLastNamePage", prevParams);
+            // Each Next sends a copy, so a value changed after coming back replaces the old one.
+            var nextParams = new NavigationParameters();
+            foreach (var entry in prevParams)
+                nextParams.Add(entry.Key, entry.Value);
+            nextParams.Add("firstName", FirstNameEntry);
+            await _navigationService.NavigateAsync("SignUpLastNamePage", nextParams);
         }
 
         bool CanGoNext()
@@ -75,7 +79,9 @@ namespace Tordevo.App.ViewModels
 
         public void OnNavigatedTo(INavigationParameters parameters)
         {
-            prevParams = parameters;
+            // Coming back from the next step brings none of the earlier steps' values, so the
+            // parameters of the first arrival stay.
+            prevParams = prevParams ?? parameters;
         }
 
         #endregion

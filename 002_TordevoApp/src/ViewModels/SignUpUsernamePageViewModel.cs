@@ -93,20 +93,23 @@ namespace Tordevo.App.ViewModels
                     UserNameErrorIsVisible = false;
                     ErrorMessage = "";
 
-                    // Reuses the parameters received on arrival so values from earlier steps carry
-                    // through.
-                    prevParams.Add("username", UsernameEntry);
-                    await _navigationService.NavigateAsync("SignUpPasswordPage", prevParams);
+                    // Copies the parameters received on arrival so values from earlier steps carry
+                    // through, and a name changed after coming back replaces the old one.
+                    var nextParams = new NavigationParameters();
+                    foreach (var entry in prevParams)
+                        nextParams.Add(entry.Key, entry.Value);
+                    nextParams.Add("username", UsernameEntry);
+                    await _navigationService.NavigateAsync("SignUpPasswordPage", nextParams);
                 }
                 else
                 {
                     UserNameErrorIsVisible = true;
                     ErrorMessage = "User Name is not available";
                 }
-            }
 
-            IsBusy = false;
-            _nextActive = false;
+                IsBusy = false;
+                _nextActive = false;
+            }
         }
 
         bool CanGoNext()
@@ -121,7 +124,9 @@ namespace Tordevo.App.ViewModels
 
         public void OnNavigatedTo(INavigationParameters parameters)
         {
-            prevParams = parameters;
+            // Coming back from the next step brings none of the earlier steps' values, so the
+            // parameters of the first arrival stay.
+            prevParams = prevParams ?? parameters;
         }
     }
 }
