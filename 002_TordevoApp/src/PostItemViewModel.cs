@@ -158,7 +158,7 @@ namespace Tordevo.App
                 string result = "";
                 // The difference is taken in local time from DateTime.Now. This matches only if
                 // TimeCreated is also local time.
-                TimeSpan ts = new TimeSpan(DateTime.Now.Ticks - ThisPost.TimeCreated.Ticks);
+                TimeSpan ts = new TimeSpan(DateTime.Now.Ticks - ThisPost.TimeCreated.Ticks).Duration();
                 double delta = Math.Abs(ts.TotalSeconds);
 
                 if (delta < 60)
@@ -548,14 +548,12 @@ namespace Tordevo.App
 
                     if (ibottom > 0)
                     {
-                        // The terminator is added to the remaining text before the recursive call.
-                        // The nested call appends it again when its own remaining text holds no
-                        // further "@". Because of this, only the outermost call should be given a
-                        // terminator.
+                        // The terminator is added to the remaining text before the recursive call,
+                        // so the nested call is given none.
                         string content = comment.Content.Substring(ibottom, comment.Content.Length - ibottom) + term;
                         if (content.Contains("@"))
                         {
-                            List<Span> a = ParseCommentSpan(new Comment() { Content = content }, useTerminator, true);
+                            List<Span> a = ParseCommentSpan(new Comment() { Content = content }, false, true);
                             result.AddRange(a);
                         }
                         else

@@ -38,6 +38,7 @@ namespace Tordevo.App
         string _songProviderLogo;
         bool _isPlaying;
         bool _previewActive;
+        int _previewStarts;
         #endregion
 
         #region Constructor
@@ -317,14 +318,15 @@ namespace Tordevo.App
             }
 
             // IsPlaying is cleared after 30 seconds to match the preview length. If the preview is
-            // stopped and restarted, each start schedules its own timer, and the earliest one
-            // clears the flag.
+            // stopped and restarted, only the timer of the latest start clears the flag.
             if (IsPlaying)
             {
+                int start = ++_previewStarts;
                 Device.StartTimer(TimeSpan.FromSeconds(30),
                 () =>
                 {
-                    IsPlaying = false;
+                    if (start == _previewStarts)
+                        IsPlaying = false;
                     // Returning false makes the timer fire once only.
                     return false;
                 });

@@ -18,9 +18,9 @@ namespace Tordevo.App.Droid
     /// </summary>
     public async void Play(string url)
     {
-      // The old player is stopped but not released before being replaced.
+      // The old player is stopped and released before being replaced.
       if (_mediaPlayer != null)
-        _mediaPlayer.Stop();
+        Stop();
       
       MediaUrl = url;
       

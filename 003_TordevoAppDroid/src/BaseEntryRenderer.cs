@@ -18,6 +18,7 @@ namespace Tordevo.App.Droid
   public class BaseEntryRenderer : EntryRenderer
   {
     Context localContext;
+    EventHandler<TextView.EditorActionEventArgs> _editorAction;
 
     public BaseEntryRenderer(Context context) : base(context)
     {
@@ -34,9 +35,11 @@ namespace Tordevo.App.Droid
       {
         SetReturnType(entry);
 
-        // The handler is attached on every element change where a control exists, so repeated
-        // changes can add duplicate handlers.
-        Control.EditorAction += (object sender, TextView.EditorActionEventArgs args) =>
+        // Each element change replaces the handler of the element before, so only the current
+        // entry raises Completed, once.
+        if (_editorAction != null)
+          Control.EditorAction -= _editorAction;
+        _editorAction = (object sender, TextView.EditorActionEventArgs args) =>
         {
           // Next keeps focus so the keyboard stays up for the following field; every other action
           // dismisses it.
@@ -55,6 +58,7 @@ namespace Tordevo.App.Droid
           // Completed is raised for every return key, Next included.
           entry.InvokeCompleted();
         };
+        Control.EditorAction += _editorAction;
       }
     }
 

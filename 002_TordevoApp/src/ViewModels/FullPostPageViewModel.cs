@@ -158,8 +158,7 @@ namespace Tordevo.App.ViewModels
             get => _newStatus;
             set
             {
-                SetProperty(ref _newStatus, value);
-                if (!String.IsNullOrEmpty(_newStatus))
+                if (SetProperty(ref _newStatus, value))
                 {
                     EditPostCommand.RaiseCanExecuteChanged();
                 }
