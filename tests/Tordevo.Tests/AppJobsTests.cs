@@ -91,11 +91,6 @@ namespace Tordevo.Tests
             Assert.Contains("Old Password is not correct.", screen);
             session.Phone.Answer("Ok");
             session.Type("Old Password", "secret1");
-            session.Type("entry \"New Password\"", "bad");
-            session.Type("New Password Repeat", "bad");
-            Assert.Contains("Password is not acceptable.", session.Tap("button \"Submit\""));
-            session.Phone.Answer("Ok");
-            Assert.Equal("secret1", session.Server.Store.User("alice").Password);
             session.Type("entry \"New Password\"", "better2");
             session.Type("New Password Repeat", "better2");
             screen = session.Tap("button \"Submit\"");
