@@ -91,8 +91,6 @@ namespace Tordevo.Tests
             Assert.Contains("Old Password is not correct.", screen);
             session.Phone.Answer("Ok");
             session.Type("Old Password", "secret1");
-            session.Type("entry \"New Password\"", "better2");
-            session.Type("New Password Repeat", "better2");
             screen = session.Tap("button \"Submit\"");
             Assert.Contains("Password Changed Successfully.", screen);
             session.Phone.Answer("Ok");
