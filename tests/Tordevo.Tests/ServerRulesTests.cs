@@ -44,7 +44,7 @@ namespace Tordevo.Tests
         {
             using var server = new LiveServer();
             using var api = new TordevoAPIService();
-            var other = new TordevoAPIService();
+            using var other = new TordevoAPIService();
             server.SignUp(api, "alice");
             await api.NewPostAsync(NewPost("alice", "first"));
             var post = server.Store.Posts[0].Id;
