@@ -1,5 +1,5 @@
 // Stand-in for the app's web server: the state it keeps, in memory, and the JSON shapes the
-// app's client reads (001_TordevoAPI/src/ServerData).
+// app's client reads (Tordevo.API/src/ServerData).
 using System.Text.RegularExpressions;
 
 namespace TordevoServer
