@@ -1172,8 +1172,7 @@ namespace Tordevo.API
                 if (getProfileResult.IsSuccessStatusCode)
                 {
                     //Profile returned, convert from server
-                    Profile tempUserProfile = new Profile();
-                    tempUserProfile = tempProfile.DeSerializeServerProfile(resultContent);
+                    Profile tempUserProfile = tempProfile.DeSerializeServerProfile(resultContent);
                     //Update OtherUserProfile variables (like image)
                     OtherUserName = userName;
                     // The name is set before the profile, so handlers of the profile change
@@ -2878,8 +2877,7 @@ namespace Tordevo.API
                                 //Profile returned, convert from server
                                 if (getProfileResult.IsSuccessStatusCode)
                                 {
-                                    Profile fullProfile = new Profile();
-                                    fullProfile = tempProfile.DeSerializeServerProfile(resultProfileContent);
+                                    Profile fullProfile = tempProfile.DeSerializeServerProfile(resultProfileContent);
                                     fullMemberList.Add(fullProfile.PublicProfileInfo);
                                 }
                             }
@@ -2899,8 +2897,7 @@ namespace Tordevo.API
                                 //Profile returned, convert from server
                                 if (getProfileResult.IsSuccessStatusCode)
                                 {
-                                    Profile fullProfile = new Profile();
-                                    fullProfile = tempProfile.DeSerializeServerProfile(resultProfileContent);
+                                    Profile fullProfile = tempProfile.DeSerializeServerProfile(resultProfileContent);
                                     fullAdminList.Add(fullProfile.PublicProfileInfo);
                                 }
                             }
@@ -4927,9 +4924,8 @@ namespace Tordevo.API
 
                     if (GetAdsResult.IsSuccessStatusCode)
                     {
-                        Ads localAdStatus = new Ads();
                         ServerAds tempAds = new ServerAds();
-                        localAdStatus = tempAds.DeSerializeServerAds(resultContent);
+                        Ads localAdStatus = tempAds.DeSerializeServerAds(resultContent);
                         // AdsAreEnabled changes only on a successful reply. After ten failed
                         // attempts it keeps whatever value it had.
                         AdsAreEnabled = localAdStatus.AdsEnabled;

@@ -72,7 +72,7 @@ namespace Tordevo.API
 
                     if (_client != null)
                     {
-                        ((IDisposable)_client).Dispose();
+                        _client.Dispose();
                     }
 
                     // Set to null so the getter makes a new client rather than handing out a disposed
