@@ -553,8 +553,7 @@ namespace Tordevo.App
                         string content = comment.Content.Substring(ibottom, comment.Content.Length - ibottom) + term;
                         if (content.Contains("@"))
                         {
-                            List<Span> a = ParseCommentSpan(new Comment() { Content = content }, false, true);
-                            result.AddRange(a);
+                            result.AddRange(ParseCommentSpan(new Comment() { Content = content }, false, true));
                         }
                         else
                         {
@@ -622,8 +621,8 @@ namespace Tordevo.App
 
                     if (ibottom > 0)
                     {
-                        string a = status.Substring(ibottom, status.Length - ibottom);
-                        if (a.Contains("@"))
+                        string content = status.Substring(ibottom, status.Length - ibottom);
+                        if (content.Contains("@"))
                         {
                             List<Span> newspans = ParseStatusSpan(status.Substring(ibottom, status.Length - ibottom));
                             result.AddRange(newspans);
@@ -632,7 +631,7 @@ namespace Tordevo.App
                         {
                             var newspan = new Span()
                             {
-                                Text = a,
+                                Text = content,
                             };
                             result.Add(newspan);
                         }

@@ -41,7 +41,7 @@ namespace Tordevo.App
             get
             {
                 if (_credentials == null)
-                    _credentials = new CognitoAWSCredentials("YOUR_COGNITO_IDENTITY_POOL_ID", TordevoAPIStrings.CognitoRegion);
+                    _credentials = new CognitoAWSCredentials(TordevoAPIStrings.IdentityPoolId, TordevoAPIStrings.CognitoRegion);
                 return _credentials;
             }
         }

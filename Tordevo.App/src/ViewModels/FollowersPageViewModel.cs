@@ -141,7 +141,7 @@ namespace Tordevo.App.ViewModels
             }
             FollowersItemViewModel = items;
 
-            ObservableCollection<FollowingItemViewModel> items2 = new ObservableCollection<FollowingItemViewModel>();
+            ObservableCollection<FollowingItemViewModel> followingItems = new ObservableCollection<FollowingItemViewModel>();
             foreach (PublicProfile user in _apiService.UsersIFollow)
             {
                 FollowingItemViewModel viewModel = new FollowingItemViewModel(user)
@@ -150,9 +150,9 @@ namespace Tordevo.App.ViewModels
                     NavigationService = _navigationService,
                     APIService = _apiService,
                 };
-                items2.Add(viewModel);
+                followingItems.Add(viewModel);
             }
-            FollowingItemViewModel = items2;
+            FollowingItemViewModel = followingItems;
         }
 
         /// <summary>

@@ -342,10 +342,10 @@ namespace Tordevo.App.ViewModels
             {
                 _playActive = true;
 
-                var audio1 = DependencyService.Get<IAudioPlayer>();
-                if (audio1.IsPlaying)
+                var audioPlayer = DependencyService.Get<IAudioPlayer>();
+                if (audioPlayer.IsPlaying)
                 {
-                    audio1.Stop();
+                    audioPlayer.Stop();
                 }
 
                 IOpenApp service = DependencyService.Get<IOpenApp>();

@@ -18,11 +18,10 @@ namespace Tordevo.App.Views
         /// </summary>
         void SearchEntry_Completed(object sender, System.EventArgs e)
         {
-            // These flags are true when the text is blank, despite their names.
-            var notEmpty = string.IsNullOrWhiteSpace(SearchEntry.Text);
-            var notNull = string.IsNullOrEmpty(SearchEntry.Text);
+            var isBlank = string.IsNullOrWhiteSpace(SearchEntry.Text);
+            var isEmpty = string.IsNullOrEmpty(SearchEntry.Text);
 
-            if (!notEmpty && !notNull)
+            if (!isBlank && !isEmpty)
             {
                 // The button's own command is checked so Done obeys the same gate as tapping it.
                 if (NewPostButton.Command.CanExecute(null))

@@ -25,9 +25,9 @@ namespace Tordevo.App.Views
         /// </summary>
         void PlaylistEntry_Completed(object sender, System.EventArgs e)
         {
-            bool blankText1 = string.IsNullOrWhiteSpace(this.PlaylistEntry.Text);
-            bool blankText2 = string.IsNullOrEmpty(this.PlaylistEntry.Text);
-            if (blankText1 == false && blankText2 == false)
+            bool isBlank = string.IsNullOrWhiteSpace(this.PlaylistEntry.Text);
+            bool isEmpty = string.IsNullOrEmpty(this.PlaylistEntry.Text);
+            if (isBlank == false && isEmpty == false)
             {
                 if (PlaylistButton.Command.CanExecute(null))
                 {
@@ -51,9 +51,9 @@ namespace Tordevo.App.Views
         /// </summary>
         void GroupEntry_Completed(object sender, System.EventArgs e)
         {
-            bool blankText1 = string.IsNullOrWhiteSpace(this.GroupEntry.Text);
-            bool blankText2 = string.IsNullOrEmpty(this.GroupEntry.Text);
-            if (blankText1 == false && blankText2 == false)
+            bool isBlank = string.IsNullOrWhiteSpace(this.GroupEntry.Text);
+            bool isEmpty = string.IsNullOrEmpty(this.GroupEntry.Text);
+            if (isBlank == false && isEmpty == false)
             {
                 if (GroupButton.Command.CanExecute(null))
                 {
