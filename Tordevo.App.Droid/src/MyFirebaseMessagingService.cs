@@ -30,11 +30,11 @@ namespace Tordevo.App.Droid
 
     // Registers the refreshed FCM token with the push service so notifications keep reaching this
     // device.
-    public override async void OnNewToken(string p0)
+    public override async void OnNewToken(string token)
     {
-      base.OnNewToken(p0);
+      base.OnNewToken(token);
 
-      await SNSUtils.RegisterDevice(SNSUtils.Platform.Android, p0);
+      await SNSUtils.RegisterDevice(SNSUtils.Platform.Android, token);
     }
   }
 }
