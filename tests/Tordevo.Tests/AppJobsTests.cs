@@ -156,6 +156,10 @@ namespace Tordevo.Tests
             var screen = session.Phone.Answer("Edit Post");
             Assert.Contains("Edit Caption", screen);
             var entry = Regex.Matches(screen, @"\[(\d+)\] entry").Last().Groups[1].Value;
+            session.Phone.Type(int.Parse(entry), "Best words");
+            screen = session.Phone.Type(int.Parse(entry), "");
+            Assert.Contains("entry \"Enter New Caption...\": \n", screen);
+            Assert.Contains("button (search.png) (disabled)", screen);
             session.Phone.Type(int.Parse(entry), "Better words");
             var save = Regex.Matches(session.Screen, @"\[(\d+)\] button \(search.png\)").Last().Groups[1].Value;
             session.Phone.Tap(int.Parse(save));
